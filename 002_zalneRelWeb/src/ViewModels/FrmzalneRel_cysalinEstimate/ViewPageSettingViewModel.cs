@@ -1,0 +1,26 @@
+using System;
+using System.Linq.Expressions;
+using System.Web;
+using System.Web.Mvc;
+using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json.Linq;
+using zalneRel_Util;
+using ShareClass;
+
+
+namespace zalneRel.Web.ViewModels.FrmzalneRel_cysalinEstimate
+{
+    /// <summary>
+    /// Holds no settings yet; Serializable so the detail screen's settings can be stored like the
+    /// others.
+    /// </summary>
+    [Serializable]
+    public class ViewPageSettingViewModel
+    {
+
+        public ViewPageSettingViewModel()
+        {
+        }
+    }
+
+}
