@@ -9,7 +9,6 @@ web=${WEB_ROOT:-$here/002_zalneRelWeb/src}
 port=${PORT:-8080}
 fport=${FASTCGI_PORT:-$((port + 1))}
 run=${RUN_DIR:-$here/.run}
-export MONO_IOMAP=all
 
 [ -n "${NO_BUILD:-}" ] || dotnet build "$here/002_zalneRelWeb/zalneRelWeb.csproj" -nologo -v q
 ln -sfn "$here/stubs" "$web/stubs"

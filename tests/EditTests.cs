@@ -142,7 +142,7 @@ namespace EstimateTests
                 new { Open = new object[] { 1, 1, 1 }, Field = "txttsbEstimateMoney01", Value = "", Msg = "請輸入估列金額！" },
                 new { Open = new object[] { 1, 1, 1 }, Field = "txttsbEstimateMoney01", Value = "0", Msg = "請輸入估列金額！" },
                 new { Open = new object[] { 1, 1, 1 }, Field = "txttsbEstimateMoney01", Value = "100001", Msg = "估列總金額(100,001)不得大於核定金額(100,000)！" },
-                new { Open = new object[] { 2, 1, 1 }, Field = "txttsbEstimateMoney01", Value = "290000", Msg = "估列總金額(290,000)不得大於會簽餘額(100,000)！" },
+                new { Open = new object[] { 2, 1, 1 }, Field = "txttsbEstimateMoney01", Value = "290000", Msg = "估列總金額(290,000)不得大於會簽餘額(280,000)！" },
             };
             string before = host.Sql("SELECT COUNT(*), SUM(cysalinEstimateMoney) FROM cysalinEstimate;");
             foreach (var c in cases)

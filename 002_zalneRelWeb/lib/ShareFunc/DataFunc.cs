@@ -86,7 +86,7 @@ namespace ShareFunc
         }
 
         /// <summary>
-        /// 清除查詢條件：單位回到預設 (權限 "2" 為全部，其餘為自己的單位)，年度欄位回到登入年度
+        /// 清除查詢條件：單位回到預設 (權限 "2" 為全部，其餘為自己的單位)；年度不在查詢區塊內，由 SetSearchValue 帶入
         /// </summary>
         public static void ClearCtrlsData(ControlCollection controls, int year, string unitNo, string mod)
         {
@@ -94,7 +94,6 @@ namespace ShareFunc
             {
                 string key = Key(ctrl);
                 if (key == WorkUnitKey) SetCtrlValue(ctrl, mod == "2" ? "" : unitNo);
-                else if (key.EndsWith("Year")) SetCtrlValue(ctrl, year.ToString());
                 else if (ctrl is TextBox) SetCtrlValue(ctrl, "");
                 else ((DropDownList)ctrl).SelectedIndex = 0;
             }

@@ -22,7 +22,7 @@
         <div id="editDiv" runat="server">
             <table border="1">
                 <tr>
-                    <th>類型</th><th>受款人</th><th>支出科目</th><th>核定金額</th><th>估列金額</th><th>核定</th>
+                    <th>類型</th><th>受款人</th><th>支出科目</th><th>核定金額</th><th>估列金額</th><th>狀態</th>
                     <td id="editTd00" runat="server">核定</td>
                     <th>刪除</th>
                 </tr>

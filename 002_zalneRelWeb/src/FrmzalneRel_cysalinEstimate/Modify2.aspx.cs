@@ -347,7 +347,7 @@ namespace zalneRel.Web.FrmzalneRel_cysalinEstimate
                             if (estimateTotalMoney > (itemApply.cysalinMoney - fee))
                             {
                                 JavaScriptExt.Alert("估列總金額(" + DBConver.ToMoney(estimateTotalMoney) + ")不得大於會簽餘額(" +
-                                    DBConver.ToMoney(decideDtl.cysalinMoney - fee) + ")！");
+                                    DBConver.ToMoney(itemApply.cysalinMoney - fee) + ")！");
                                 return;
                             }
                         }
