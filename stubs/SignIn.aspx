@@ -1,4 +1,3 @@
-<%@ Page Language="C#" %>
 <%--
   Stand-in for the system's sign-in, which is not part of this module: it signs a person in as the
   given user number, name, department and year (no password), in the session keys that
@@ -6,6 +5,7 @@
   web root as /stubs/.
   Example: /stubs/SignIn.aspx?UserNo=U001&UserName=王大明&UnitNo=D01&Year=115&ReturnUrl=/FrmzalneRel_cysalinEstimate/Default.aspx%3FMenuID%3DM001
 --%>
+<%@ Page Language="C#" %>
 <script runat="server">
     protected void Page_Load(object sender, EventArgs e)
     {
