@@ -128,9 +128,9 @@ namespace EstimateTests
 
             host.Sql("UPDATE cysalinOpenEstimateSetting SET IsMidOrLast = '1';");
             browser = Open("U001", 1, 1, 1, "府會字第1150001號");
-            browser.Click("btnSave", "txttsbEstimateMoney02", "30000", "chkNo02", "on", "ddloulOutlayCode02", "51010");
+            browser.Click("btnSave", "txttsbEstimateMoney02", "30000", "chkNo02", "on");
             Saved(browser);
-            Assert.Equal("1|30000|2026-12-31 00:00:00|1|U001|51010", host.Sql("SELECT zalneRelype, cysalinEstimateMoney, cysalinEstimateDate, cysalinPassFlag,"
+            Assert.Equal("1|30000|2026-12-31 00:00:00|1|U001|72010", host.Sql("SELECT zalneRelype, cysalinEstimateMoney, cysalinEstimateDate, cysalinPassFlag,"
                 + " cysalinPassUser, cysalinOutlayCode FROM cysalinEstimate WHERE cysalinApplyNo = 1 AND cysalinApplySeq = 1 AND cysalinDecideSeq = 1 AND zalneRelype = '1';"));
         }
 
