@@ -38,20 +38,11 @@ namespace EstimateTests
         }
 
 
-        private const string Bing = "115, 1, 1, 1, 3";
-
         private Browser Open(string user, int applyNo, int applySeq, int decideSeq, string wordNum)
         {
             var browser = new Browser(host, user);
             browser.Get(Edit(115, applyNo, applySeq, 1, decideSeq, wordNum));
             return browser;
-        }
-
-        private string Estimates(string keys)
-        {
-            string[] k = keys.Split(',');
-            return host.Sql("SELECT zalneRelype, cysalinEstimateMoney, cysalinPassFlag FROM cysalinEstimate WHERE cysalinApplyNo =" + k[1]
-                + " AND cysalinApplySeq =" + k[2] + " AND cysalinDecideSeq =" + k[4] + " ORDER BY zalneRelype;");
         }
 
         private void Saved(Browser browser)
@@ -197,7 +188,8 @@ namespace EstimateTests
             browser = Open("U001", 1, 1, 3, "府會字第1150001號");
             browser.Click("btnSave", "chkDel01", "on");
             Saved(browser);
-            Assert.Equal("1|10000|0", Estimates(Bing));
+            Assert.Equal("1|10000|0", host.Sql("SELECT zalneRelype, cysalinEstimateMoney, cysalinPassFlag FROM cysalinEstimate"
+                + " WHERE cysalinApplyNo = 1 AND cysalinApplySeq = 1 AND cysalinDecideSeq = 3 ORDER BY zalneRelype;"));
         }
 
         [Fact]

@@ -26,17 +26,14 @@ namespace EstimateTests
         }
 
         /// <summary>
-        /// The select link's PostBackUrl of the row at index.
+        /// Clicks the select link of the row at index: posts the form, with the link as the event
+        /// target, to the link's PostBackUrl (the arguments of its WebForm_DoPostback call).
         /// </summary>
-        public static string SelectUrl(Browser browser, int index)
+        public static void ClickSelect(Browser browser, int index)
         {
             string link = Regex.Matches(browser.Html, "<a id=\"[^\"]*hlkSelect[^>]*>").Cast<Match>().ElementAt(index).Value;
-            return Regex.Match(System.Web.HttpUtility.HtmlDecode(link), "\"(/[^\"]*selectedIndex[^\"]*)\"").Groups[1].Value;
-        }
-
-        public static string SelectTarget(Browser browser, int index)
-        {
-            return Regex.Matches(browser.Html, "<a id=\"GridView1_(ctl\\d+)_hlkSelect").Cast<Match>().ElementAt(index).Groups[1].Value;
+            Match args = Regex.Match(System.Web.HttpUtility.HtmlDecode(link), "WebForm_DoPostback\\(\"([^\"]*)\",\"[^\"]*\",\"([^\"]*)\"");
+            browser.Post(new Dictionary<string, string> { { "__EVENTTARGET", args.Groups[1].Value } }, args.Groups[2].Value);
         }
 
         /// <summary>
@@ -141,7 +138,7 @@ namespace EstimateTests
         {
             var browser = new Browser(host, "U001");
             browser.Get(List + "&pageIndex=1");
-            browser.Post(new Dictionary<string, string> { { "__EVENTTARGET", "GridView1$" + SelectTarget(browser, 2) + "$hlkSelect" } }, SelectUrl(browser, 2));
+            ClickSelect(browser, 2);
             Assert.Equal(new[] { "選取", "選取", "V", "選取" }, Regex.Matches(browser.Html, "hlkSelect[^>]*>([^<]*)</a>").Cast<Match>().Select(m => m.Groups[1].Value));
             Assert.Equal(new[] { "子公司", "丑公司", "卯公司", "辰公司" }, Payees(browser));
         }
@@ -170,7 +167,7 @@ namespace EstimateTests
             var browser = new Browser(host, "U001");
             browser.Get(List);
             browser.Click("btnSearch", "ddltsbPlanCode", "P02");
-            browser.Post(new Dictionary<string, string> { { "__EVENTTARGET", "GridView1$" + SelectTarget(browser, 2) + "$hlkSelect" } }, SelectUrl(browser, 2));
+            ClickSelect(browser, 2);
             browser.Get(EditTests.EditUrl(browser));
             Assert.Equal("己公司", browser.Text("labtsbPayeeName01"));
             Assert.Equal("30,000", Browser.Attr(browser.Tag("txttsbEstimateMoney01"), "value"));

@@ -64,12 +64,13 @@ namespace ShareFunc
         public static void SetSearchValue(Dictionary<string, string> searchValue, Panel panel, string defYear)
         {
             var page = panel.Page as basePage;
+            bool unitLocked = page != null && page.Mod != "2";
             foreach (WebControl ctrl in SearchCtrls(panel.Controls))
             {
-                if (page != null && page.Mod != "2" && Key(ctrl) == WorkUnitKey) SetCtrlValue(ctrl, page.UnitNo);
-                searchValue[Key(ctrl)] = GetCtrlValue(ctrl);
+                string key = Key(ctrl);
+                if (unitLocked && key == WorkUnitKey) SetCtrlValue(ctrl, page.UnitNo);
+                searchValue[key] = (unitLocked && key == WorkUnitKey) ? page.UnitNo : GetCtrlValue(ctrl);
             }
-            if (page != null && page.Mod != "2") searchValue[WorkUnitKey] = page.UnitNo;
             searchValue["tsbYear"] = defYear;
         }
 
