@@ -23,6 +23,7 @@ error_log $run/error.log;
 events {}
 http {
     access_log $run/access.log;
+    client_body_buffer_size 1m;  # as client_max_body_size: a posted body stays in memory, not in a file the workers may not reach
     client_body_temp_path $run/body;
     fastcgi_temp_path $run/fastcgi;
     proxy_temp_path $run/proxy;

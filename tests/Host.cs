@@ -36,7 +36,8 @@ namespace EstimateTests
 
         public Host()
         {
-            Run("mkdir -p '" + dir + "' && cp -r '" + Path.Combine(Repo, "002_zalneRelWeb/src") + "' '" + dir + "/web' && rm -rf '" + dir + "/web/App_Data'");
+            // Private as a checkout in root's home: nginx's workers (nobody, under root) cannot reach its files.
+            Run("mkdir -p '" + dir + "' && chmod 700 '" + dir + "' && cp -r '" + Path.Combine(Repo, "002_zalneRelWeb/src") + "' '" + dir + "/web' && rm -rf '" + dir + "/web/App_Data'");
             int port = FreePort();
             BaseUrl = "http://127.0.0.1:" + port;
             var info = new ProcessStartInfo("setsid", "bash '" + Path.Combine(Repo, "start.sh") + "'") { UseShellExecute = false };
