@@ -67,9 +67,9 @@ namespace ShareFunc
             bool unitLocked = page != null && page.Mod != "2";
             foreach (WebControl ctrl in SearchCtrls(panel.Controls))
             {
-                string key = Key(ctrl);
-                if (unitLocked && key == WorkUnitKey) SetCtrlValue(ctrl, page.UnitNo);
-                searchValue[key] = (unitLocked && key == WorkUnitKey) ? page.UnitNo : GetCtrlValue(ctrl);
+                bool ownUnit = unitLocked && Key(ctrl) == WorkUnitKey;
+                if (ownUnit) SetCtrlValue(ctrl, page.UnitNo);
+                searchValue[Key(ctrl)] = ownUnit ? page.UnitNo : GetCtrlValue(ctrl);
             }
             searchValue["tsbYear"] = defYear;
         }
