@@ -5,6 +5,9 @@ using zalneRel.Domain.DTOs;
 
 namespace zalneRel.Interface.AutoMapperProfile
 {
+    /// <summary>
+    /// Maps estimate records to DTOs and back, for display and for saving edits.
+    /// </summary>
     public class cysalinEstimateProfile : Profile
     {
         #region Overrides of Profile
@@ -19,11 +22,11 @@ namespace zalneRel.Interface.AutoMapperProfile
 
             // Mapping is by matching member names, so stored records and transfer objects must
             // keep those names aligned.
-            Mapper.CreateMap<cysalinEstimate, cysalinEstimateDTO>();
+            CreateMap<cysalinEstimate, cysalinEstimateDTO>();
 
             // The reverse map is declared separately; both directions are needed for copying
             // either way.
-            Mapper.CreateMap<cysalinEstimateDTO, cysalinEstimate>();
+            CreateMap<cysalinEstimateDTO, cysalinEstimate>();
         }
 
         #endregion
