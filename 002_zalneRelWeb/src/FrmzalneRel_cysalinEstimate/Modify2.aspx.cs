@@ -204,7 +204,7 @@ namespace zalneRel.Web.FrmzalneRel_cysalinEstimate
 
             ViewState["OpenType"] = 0;//0．不開放，1．期中，2．期末
 
-            if (itemOpenEstimate.IsOpenEstimate == "1") //是否開放估列作業
+            if (isEnable && itemOpenEstimate.IsOpenEstimate == "1") //是否開放估列作業
             {
                 switch (itemOpenEstimate.IsMidOrLast)
                 {
@@ -539,7 +539,7 @@ namespace zalneRel.Web.FrmzalneRel_cysalinEstimate
             else
             {
                 cysalinEstimate item = EstimateData.getData(dtl.cysalinYear, dtl.cysalinApplyNo, dtl.cysalinApplySeq, dtl.cysalinDecideNo, dtl.cysalinDecideSeq, (type - 1).ToString());
-                if ((item == null && type == 1 && chkDel01.Checked == false) || (type == 2 && chkDel02.Checked == false))
+                if ((item == null && type == 1 && chkDel01.Checked == false) || (item == null && type == 2 && chkDel02.Checked == false))
                 {
                     #region 自填類型的會計通知
                     if (new cysalinApplyDAO().checkIsInterest(dtl.cysalinYear, dtl.cysalinApplyNo))
@@ -644,7 +644,7 @@ namespace zalneRel.Web.FrmzalneRel_cysalinEstimate
                 }
                 else if (item != null)
                 {
-                    JavaScriptExt.Alert("此筆資料已存在，無法新增！");
+                    result += "此筆資料已存在，無法新增！" + Environment.NewLine;
                 }
             }
             EstimateData.Save();
