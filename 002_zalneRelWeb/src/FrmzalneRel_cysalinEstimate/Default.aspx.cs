@@ -110,7 +110,6 @@ namespace zalneRel.Web.FrmzalneRel_cysalinEstimate
         protected void GridView1_RowDataBound(object sender, GridViewRowEventArgs e)
         {
 
-            GridView dgv = ((GridView)sender);
             GridViewRow row = e.Row;
 
             var rowView = row.DataItem as cysalinEstimateDAO.cysalinEstimateView ;
@@ -205,7 +204,7 @@ namespace zalneRel.Web.FrmzalneRel_cysalinEstimate
         }
         protected void btnSearchClear_Click(object sender, EventArgs e)
         {
-            DataFunc.ClearCtrlsData(pnlSearch.Controls, (int)DefYear, UnitNo, Mod);
+            DataFunc.ClearCtrlsData(pnlSearch.Controls, DefYear, UnitNo, Mod);
         }
 
         #region ReviseSelectedRow

@@ -659,7 +659,7 @@ namespace zalneRel.Web.FrmzalneRel_cysalinEstimate
                 if (bCheckOverBudget == "1")
                 {
                     cysalinEstimate _estimation = resultEsti.FirstOrDefault();
-                    decimal total = fun04.checkAppaly(
+                    fun04.checkAppaly(
                         _estimation.cysalinYear,
                         _estimation.cysalinPlanCode,
                         _estimation.cysalinOutlayYear,
@@ -668,18 +668,18 @@ namespace zalneRel.Web.FrmzalneRel_cysalinEstimate
                         );
 
                     string[] outlayCodeGroup = { "72", "51", "244", "246", "232", "1", "291", "28Y" };
-                    foreach (var tmpinfo in outlayCodeGroup)
+                    foreach (var outlayCodePrefix in outlayCodeGroup)
                     {
-                        var dataCysalinEstimate = resultEsti.Where(x => x.cysalinOutlayCode.StartsWith(tmpinfo)).FirstOrDefault();
+                        var dataCysalinEstimate = resultEsti.Where(x => x.cysalinOutlayCode.StartsWith(outlayCodePrefix)).FirstOrDefault();
                         if (dataCysalinEstimate != null)
                         {
-                            decimal ptotal = fun04.checkAppaly(
+                            fun04.checkAppaly(
                                 dataCysalinEstimate.cysalinYear,
                                 dataCysalinEstimate.cysalinPlanCode,
                                 dataCysalinEstimate.cysalinOutlayYear,
                                 dataCysalinEstimate.cysalinApplyNo,
                                 Keys.cysalinApplyWordNum,
-                                tmpinfo);
+                                outlayCodePrefix);
                         }
                     }
                 }
