@@ -2,19 +2,19 @@
 # Builds the module, creates the database from the schema and sample rows when it is missing, and
 # serves the site on 127.0.0.1 with fastcgi-mono-server4 behind nginx until stopped (Ctrl-C).
 # Settings (environment): PORT (the site, default 8080), FASTCGI_PORT (default PORT+1),
-# WEB_ROOT (default 002_zalneRelWeb/src), RUN_DIR (nginx's files, default .run), NO_BUILD=1 to skip the build.
+# WEB_ROOT (default zalneRel.Web/src), RUN_DIR (nginx's files, default .run), NO_BUILD=1 to skip the build.
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
-web=${WEB_ROOT:-$here/002_zalneRelWeb/src}
+web=${WEB_ROOT:-$here/zalneRel.Web/src}
 port=${PORT:-8080}
 fport=${FASTCGI_PORT:-$((port + 1))}
 run=${RUN_DIR:-$here/.run}
 
-[ -n "${NO_BUILD:-}" ] || dotnet build "$here/002_zalneRelWeb/zalneRelWeb.csproj" -nologo -v q
+[ -n "${NO_BUILD:-}" ] || dotnet build "$here/zalneRel.Web/zalneRel.Web.csproj" -nologo -v q
 ln -sfn "$here/stubs" "$web/stubs"
 mkdir -p "$web/App_Data" "$run"
 db="$web/App_Data/estimate.db"
-[ -f "$db" ] || cat "$here/002_zalneRelWeb/db/schema.sql" "$here/002_zalneRelWeb/db/sample.sql" | sqlite3 "$db"
+[ -f "$db" ] || cat "$here/zalneRel.Web/db/schema.sql" "$here/zalneRel.Web/db/sample.sql" | sqlite3 "$db"
 
 cat > "$run/nginx.conf" <<CONF
 daemon off;

@@ -3,7 +3,7 @@
 # the tests start the real host themselves (start.sh) on free loopback ports.
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
-dotnet build "$here/002_zalneRelWeb/zalneRelWeb.csproj" -nologo -v q
+dotnet build "$here/zalneRel.Web/zalneRel.Web.csproj" -nologo -v q
 dotnet build "$here/tests/EstimateTests.csproj" -nologo -v q
 runner=$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48" -name xunit.console.exe)
 set +e

@@ -37,7 +37,7 @@ namespace EstimateTests
         public Host()
         {
             // Private as a checkout in root's home: nginx's workers (nobody, under root) cannot reach its files.
-            Run("mkdir -p '" + dir + "' && chmod 700 '" + dir + "' && cp -r '" + Path.Combine(Repo, "002_zalneRelWeb/src") + "' '" + dir + "/web' && rm -rf '" + dir + "/web/App_Data'");
+            Run("mkdir -p '" + dir + "' && chmod 700 '" + dir + "' && cp -r '" + Path.Combine(Repo, "zalneRel.Web/src") + "' '" + dir + "/web' && rm -rf '" + dir + "/web/App_Data'");
             int port = FreePort();
             BaseUrl = "http://127.0.0.1:" + port;
             var info = new ProcessStartInfo("setsid", "bash '" + Path.Combine(Repo, "start.sh") + "'") { UseShellExecute = false };
@@ -81,7 +81,7 @@ namespace EstimateTests
 
         public void ResetDb()
         {
-            Sql(File.ReadAllText(Path.Combine(Repo, "002_zalneRelWeb/db/schema.sql")) + File.ReadAllText(Path.Combine(Repo, "002_zalneRelWeb/db/sample.sql")));
+            Sql(File.ReadAllText(Path.Combine(Repo, "zalneRel.Web/db/schema.sql")) + File.ReadAllText(Path.Combine(Repo, "zalneRel.Web/db/sample.sql")));
         }
 
         public void Dispose()

@@ -2,7 +2,7 @@ using System;
 
 namespace DBModel
 {
-    //資料表的實體，類別名稱即表名，屬性即欄位 (結構見 002_zalneRelWeb/db/schema.sql)；
+    //資料表的實體，類別名稱即表名，屬性即欄位 (結構見 zalneRel.Web/db/schema.sql)；
     //編輯頁把它們存在 ViewState，故須可序列化
 
     /// <summary>
